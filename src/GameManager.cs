@@ -41,6 +41,11 @@ public class GameManager : MonoBehaviour
         ApplySomeFirebaseValues();
     }
 
+    void Start()
+    {
+        FirstLaunchProcess();
+    }
+
     void ApplySomeFirebaseValues()
     {
         try

@@ -1,0 +1,4 @@
+public class BuildManager
+{
+    public static bool isBuildModeActive = false;
+}
