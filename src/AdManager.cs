@@ -1,9 +1,7 @@
 using UnityEngine;
 
-/// <summary>
-/// Paces the ads. The ad network isn't here: showing an interstitial prints a line, and no
-/// rewarded ad is ever loaded.
-/// </summary>
+// Paces the ads. The ad network isn't here: showing an interstitial prints a line, and no rewarded
+// ad is ever loaded.
 public class AdManager : MonoBehaviour
 {
     public static AdManager instance;

@@ -2,9 +2,7 @@ using UnityEngine;
 
 public static class Extensions
 {
-    /// <summary>
-    /// The string's number; where it isn't one, logs the message as an error and gives 0.
-    /// </summary>
+    // Where the string isn't a number, logs the message as an error and gives 0.
     public static int ToInt(this string s, string message)
     {
         int value;

@@ -1,10 +1,8 @@
 using System.Globalization;
 using UnityEngine;
 
-/// <summary>
-/// Builds the saved level from its csv (Resources/Levels/N.csv), one object a line:
-/// kind,color,x,y, kind gate or block. Each object is named by its line number.
-/// </summary>
+// Builds the saved level from its csv (Resources/Levels/N.csv), one object a line: kind,color,x,y,
+// kind gate or block. Each object is named by its line number.
 public class LevelGenerator : MonoBehaviour
 {
     public int levelNumber;
@@ -63,10 +61,8 @@ public class LevelGenerator : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// The ball changed colour at the gate on line parameter: every Friend or Enemy on a later line
-    /// changes sides.
-    /// </summary>
+    // The ball changed colour at the gate on line parameter: every Friend or Enemy on a later line
+    // changes sides.
     public void SwapFriendEnemy(int parameter)
     {
         for (int i = 0; i < transform.childCount; i++)

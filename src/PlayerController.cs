@@ -2,9 +2,7 @@ using EZCameraShake;
 using System.Collections;
 using UnityEngine;
 
-/// <summary>
-/// The ball. Its children are its shapes, one per colour index.
-/// </summary>
+// The ball. Its children are its shapes, one per colour index.
 public class PlayerController : MonoBehaviour
 {
     public GameObject ballShellPref;
@@ -39,10 +37,7 @@ public class PlayerController : MonoBehaviour
             transform.GetChild(i).gameObject.SetActive(i == index);
     }
 
-    /// <summary>
-    /// Stops the ball; when active, also puts it back at its start, visible, in the level's player
-    /// colour, frozen until startGame frees it.
-    /// </summary>
+    // Active, the ball is also back at its start, visible, in the player colour; frozen either way.
     public void setActive(bool active)
     {
         touchController.rb.velocity = Vector3.zero;

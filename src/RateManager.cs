@@ -1,8 +1,6 @@
 using UnityEngine;
 
-/// <summary>
-/// Asks for a rating every levelsBetweenPrompts levels; the next prompt's level is saved.
-/// </summary>
+// Asks for a rating every levelsBetweenPrompts levels; the next prompt's level is saved.
 public class RateManager : MonoBehaviour
 {
     public const int levelsBetweenPrompts = 5;

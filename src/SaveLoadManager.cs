@@ -1,8 +1,6 @@
 using UnityEngine;
 
-/// <summary>
-/// Progress saved in PlayerPrefs. The level cycle stays -1 until the first launch is processed.
-/// </summary>
+// The level cycle stays -1 until the first launch is processed.
 public static class SaveLoadManager
 {
     public static int getLevel()
@@ -25,7 +23,7 @@ public static class SaveLoadManager
         PlayerPrefs.SetInt("levelCycle", n);
     }
 
-    // The no-ads purchase is saved by the store, which isn't in these files.
+    // Saved by the store, which isn't in these files.
     public static bool hasNoAds()
     {
         return PlayerPrefs.GetInt("noAds") == 1;

@@ -1,9 +1,7 @@
 using System.Collections;
 using UnityEngine;
 
-/// <summary>
-/// Fades fractureMat from color to transparent over about a second, then destroys the shell.
-/// </summary>
+// Fades fractureMat from color to transparent over about a second, then destroys the shell.
 public class ShellFadeOut : MonoBehaviour
 {
     public Color color;

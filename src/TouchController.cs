@@ -1,8 +1,6 @@
 using UnityEngine;
 
-/// <summary>
-/// Holds the ball's rigidbody; the finger's drag is the host's part.
-/// </summary>
+// Holds the ball's rigidbody; the finger's drag is the host's part.
 public class TouchController : MonoBehaviour
 {
     public Rigidbody rb;

@@ -55,10 +55,8 @@ public class UIManager : MonoBehaviour
         handAnimation.SetActive(false);
     }
 
-    /// <summary>
-    /// Slows time to half until speedUpTimer; onComplete runs after half a second of game time,
-    /// about a second.
-    /// </summary>
+    // Slows time to half until speedUpTimer; onComplete runs after half a second of game time,
+    // about a second.
     public void gamOverAnimation(TweenCallback onComplete)
     {
         Time.timeScale = 0.5f;

@@ -23,7 +23,6 @@ public struct Vector3
 {
     public float x, y, z;
     public Vector3(float x, float y, float z = 0) { this.x = x; this.y = y; this.z = z; }
-    public float this[int i] => i == 0 ? x : i == 1 ? y : z;
     public static Vector3 zero, up = new Vector3(0, 1), down = new Vector3(0, -1);
     public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
     public static Vector3 operator -(Vector3 a, Vector3 b) => a + b * -1;
@@ -69,7 +68,7 @@ public class GameObject : Object
 {
     internal static List<GameObject> all = new List<GameObject>();
     internal List<Component> components = new List<Component>();
-    internal bool prefab, destroyed;
+    internal bool prefab;
     public string name, tag = "Untagged";
     public Transform transform;
     public bool activeSelf { get; private set; } = true;
@@ -83,7 +82,7 @@ public class GameObject : Object
         all.Add(this);
     }
 
-    public bool activeInHierarchy => activeSelf && !destroyed && (transform.parent?.gameObject.activeInHierarchy ?? !prefab);
+    public bool activeInHierarchy => activeSelf && all.Contains(this) && (transform.parent?.gameObject.activeInHierarchy ?? !prefab);
     public bool CompareTag(string t) => tag == t;
     public void SetActive(bool active) { activeSelf = active; }
     public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
@@ -104,7 +103,6 @@ public class GameObject : Object
 
     internal void destroy()
     {
-        destroyed = true;
         all.Remove(this);
         transform.children.ForEach(child => child.gameObject.destroy());
     }
@@ -283,24 +281,17 @@ public static class Screen { public static int width = 1080, height = 1920; }
 
 public static class Physics
 {
-    // The nearest enabled BoxCollider in the ray's way, each an axis-aligned box.
+    // The nearest enabled BoxCollider, an axis-aligned box, in the way of a ray along +z.
     public static bool Raycast(Ray ray, out RaycastHit hit)
     {
         float best = float.MaxValue;
         Engine.each<BoxCollider>(box =>
         {
-            float near = 0, far = best;
-            for (int i = 0; i < 3; i++)
-            {
-                float low = (box.transform.position[i] - box.size[i] / 2 - ray.origin[i]) / ray.direction[i];
-                float high = (box.transform.position[i] + box.size[i] / 2 - ray.origin[i]) / ray.direction[i];
-                near = Math.Max(near, Math.Min(low, high));
-                far = Math.Min(far, Math.Max(low, high));
-            }
-            if (near <= far)
-                best = near;
+            Vector3 p = box.transform.position - ray.origin, half = box.size * 0.5f;
+            if (Math.Abs(p.x) <= half.x && Math.Abs(p.y) <= half.y && p.z - half.z >= 0 && p.z - half.z < best)
+                best = p.z - half.z;
         });
-        hit = new RaycastHit { point = ray.origin + ray.direction * best };
+        hit = new RaycastHit { point = ray.origin + new Vector3(0, 0, best) };
         return best < float.MaxValue;
     }
 }

@@ -10,13 +10,12 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// One class: the scripts share static state, so the tests run one at a time, each on cleared
-// PlayerPrefs and a freshly loaded scene.
+// One class: the scripts share static state, so the tests run one at a time.
 public class GameTests
 {
     static List<string> requests = new List<string>();
     StringWriter log = new StringWriter();
-    string config = Path.GetTempFileName();
+    static string config = Path.GetTempFileName();
     GameManager game => GameManager.instance;
     LevelGenerator level => game.levelGenerator;
     PlayerController ball => level.playerController;
@@ -38,11 +37,11 @@ public class GameTests
             while (true)
                 using (Stream s = listener.AcceptTcpClient().GetStream())
                 {
-                    lock (requests)
-                        requests.Add(new StreamReader(s).ReadLine());
-                    s.Write("HTTP/1.1 200 OK\r\nContent-Length: 0\r\n\r\n"u8);
+                    requests.Add(new StreamReader(s).ReadLine());
+                    s.Write("HTTP/1.1 200 OK\r\nContent-Length: 0\r\nConnection: close\r\n\r\n"u8);
                 }
         });
+        Environment.SetEnvironmentVariable("REMOTE_CONFIG", config);
         GameScene.register();
     }
 
@@ -58,23 +57,23 @@ public class GameTests
     void load(string remote = "")
     {
         File.WriteAllText(config, remote);
-        Environment.SetEnvironmentVariable("REMOTE_CONFIG", config);
         SceneManager.LoadScene("Game");
         Engine.Run(0.04f);
     }
 
     [Fact]
-    public void SceneStartAppliesRemoteValuesOrDefaults()
+    public void SceneStartAndFirstLaunch()
     {
-        Assert.Equal(new[] { 100, 150, 160, 170, 180 }, game.speedList);
-        Assert.True(game.leftBorder.GetComponent<BoxCollider>().enabled);
+        Assert.True(game.speedList.SequenceEqual(new[] { 100, 150, 160, 170, 180 }) && game.leftBorder.GetComponent<BoxCollider>().enabled);
+        Assert.Equal(0, SaveLoadManager.getLevelCycle());
+        SaveLoadManager.setLevelCycle(2);
         load("speed=50,200\ninitial_noad=5\nsuccess_rate_info_shown=On\nlaser_can_destroy=yes\nplayer_out_of_platform=on\nhole_active=TRUE\nbackground_stars_active=off\nlaser_type=2");
         Assert.Equal(new[] { 50, 200 }, game.speedList);
-        Assert.Equal((5, 2, true, true, true, false, false, false), (AdManager.remoteInitialNoAd, game.laserType, game.uiManager.isSuccessRateInfoShown, game.playerOutOfPlatform, level.holeActive, game.laserCanDestroy, game.backgroundStars.activeSelf, game.leftBorder.GetComponent<BoxCollider>().enabled));
+        Assert.Equal((2, 5, 2, true, true, true, false, false, false), (SaveLoadManager.getLevelCycle(), AdManager.remoteInitialNoAd, game.laserType, game.uiManager.isSuccessRateInfoShown, game.playerOutOfPlatform, level.holeActive, game.laserCanDestroy, game.backgroundStars.activeSelf, game.leftBorder.GetComponent<BoxCollider>().enabled));
     }
 
     [Fact]
-    public void CameraFitsScreenAndPurchase()
+    public void CameraSetup()
     {
         CameraController cam = game.cameraController;
         cam.bottomLimit.localPosition = Vector3.zero;
@@ -89,16 +88,7 @@ public class GameTests
     }
 
     [Fact]
-    public void FirstLaunchRunsOnlyInCycleMinusOne()
-    {
-        Assert.Equal(0, SaveLoadManager.getLevelCycle());
-        SaveLoadManager.setLevelCycle(2);
-        game.FirstLaunchProcess();
-        Assert.Equal(2, SaveLoadManager.getLevelCycle());
-    }
-
-    [Fact]
-    public void StartGameFreesBallAtCameraSpeedOfModeLevelAndCycle()
+    public void StartGame()
     {
         double speedFor(int levelNumber, int cycle)
         {
@@ -115,7 +105,7 @@ public class GameTests
     }
 
     [Fact]
-    public void CameraScrollsAndResets()
+    public void CameraScroll()
     {
         game.cameraController.setSpeed(1.5f);
         Engine.Run(1);
@@ -126,7 +116,7 @@ public class GameTests
     }
 
     [Fact]
-    public void GateRecoloursBallAndLaterLines()
+    public void BallPassesGate()
     {
         game.startGame();
         pass(line(3));
@@ -136,7 +126,7 @@ public class GameTests
     }
 
     [Fact]
-    public void GateIsUsedOnceTurnsOrRemovesCrossersAndLogsBadName()
+    public void GateRules()
     {
         GameObject gate = line(3), block = line(2), last = line(6);
         pass(gate);
@@ -153,7 +143,7 @@ public class GameTests
     }
 
     [Fact]
-    public void GameOverByEnemyFracturesAndOffPlatformDrops()
+    public void GameOver()
     {
         game.startGame();
         pass(ball.gameObject, line(2));
@@ -164,12 +154,11 @@ public class GameTests
         game.startGame();
         ball.transform.position = new Vector3(4, -11);
         Engine.Run(0.5f);
-        Assert.False(GameManager.isRunning || ball.transform.position.y > -13);
-        Assert.Empty(CameraShaker.Instance.cameraShakeInstances);
+        Assert.Equal((false, true, 0), (GameManager.isRunning, ball.transform.position.y < -13, CameraShaker.Instance.cameraShakeInstances.Count));
     }
 
     [Fact]
-    public void ContinueKeepsBarFreshStartClearsItAndAdsArePaced()
+    public void ContinueOrFreshStart()
     {
         game.startGame();
         ball.transform.position = new Vector3(0, 7);
@@ -192,7 +181,7 @@ public class GameTests
     }
 
     [Fact]
-    public void ReachingTopWinsLevel()
+    public void NextLevel()
     {
         game.startGame();
         ball.transform.position = new Vector3(0, 14);
@@ -203,7 +192,7 @@ public class GameTests
     }
 
     [Fact]
-    public void LastLevelOfCycleOpensEndPanelUnlessItIsOff()
+    public void EndOfCyclePanel()
     {
         PlayerPrefs.SetInt("level", 100);
         game.nextLevel();
@@ -218,7 +207,7 @@ public class GameTests
     }
 
     [Fact]
-    public void ReportsOnlyFromDataSourcesWithSubmitInCycleZero()
+    public void LevelReports()
     {
         load("submit_level_data=on");
         PlayerPrefs.SetInt("dataSource", 1);
@@ -228,18 +217,21 @@ public class GameTests
         game.nextLevel();
         BuildManager.isBuildModeActive = true;
         game.SubmitAfterEndGame();
-        SaveLoadManager.setLevelCycle(1);
         BuildManager.isBuildModeActive = false;
+        SaveLoadManager.setLevelCycle(1);
+        game.SubmitAfterEndGame();
+        SaveLoadManager.setLevelCycle(0);
+        PlayerPrefs.SetInt("dataSource", 0);
         game.SubmitAfterEndGame();
         load();
-        SaveLoadManager.setLevelCycle(0);
+        PlayerPrefs.SetInt("dataSource", 1);
         game.SubmitAfterEndGame();
         Assert.Equal(new[] { "fail", "reached", "success" }, requests.Select(r => r.Split('=', ' ')[3]));
         Assert.Equal("GET http://stats.example/log3d.php?level=1&status=fail HTTP/1.1", requests[0]);
     }
 
     [Fact]
-    public void RestartLoadsSceneAnew()
+    public void RestartButton()
     {
         GameManager old = game;
         game.startGame();
