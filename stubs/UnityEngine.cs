@@ -31,7 +31,7 @@ public struct Vector3
 }
 
 public struct Quaternion { public static Quaternion identity; }
-public struct Ray { public Vector3 origin, direction; }
+public struct Ray { public Vector3 origin; }
 public struct RaycastHit { public Vector3 point; }
 public enum RigidbodyConstraints { None = 0, FreezeAll = 126 }
 
@@ -68,7 +68,7 @@ public class GameObject : Object
 {
     internal static List<GameObject> all = new List<GameObject>();
     internal List<Component> components = new List<Component>();
-    internal bool prefab;
+    internal bool prefab, destroyed;
     public string name, tag = "Untagged";
     public Transform transform;
     public bool activeSelf { get; private set; } = true;
@@ -82,7 +82,7 @@ public class GameObject : Object
         all.Add(this);
     }
 
-    public bool activeInHierarchy => activeSelf && all.Contains(this) && (transform.parent?.gameObject.activeInHierarchy ?? !prefab);
+    public bool activeInHierarchy => activeSelf && !destroyed && (transform.parent?.gameObject.activeInHierarchy ?? !prefab);
     public bool CompareTag(string t) => tag == t;
     public void SetActive(bool active) { activeSelf = active; }
     public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
@@ -103,6 +103,7 @@ public class GameObject : Object
 
     internal void destroy()
     {
+        destroyed = true;
         all.Remove(this);
         transform.children.ForEach(child => child.gameObject.destroy());
     }
@@ -273,7 +274,7 @@ public class Camera : Behaviour
     {
         float h = orthographicSize, w = h * pixelWidth / pixelHeight;
         Vector3 offset = new Vector3((p.x / pixelWidth * 2 - 1) * w, (p.y / pixelHeight * 2 - 1) * h);
-        return new Ray { origin = transform.position + offset, direction = new Vector3(0, 0, 1) };
+        return new Ray { origin = transform.position + offset };
     }
 }
 
