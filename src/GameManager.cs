@@ -211,11 +211,12 @@ public class GameManager : MonoBehaviour
         try
         {
             speedString = FirebaseRemoteConfig.GetValue("speed").StringValue;
+            if (speedString.Trim() == "")
+                throw new FormatException();
         }
         catch
         {
-            // Used only when reading the key throws; an empty remote string still goes to
-            // int.Parse.
+            // Used when reading the key throws or its value is empty, as before a fetch.
             speedString = "100,150,160,170,180";
         }
 
@@ -372,17 +373,17 @@ public class GameManager : MonoBehaviour
         // 'p' and 's' both report success; any other character sends nothing.
         if (c == 'p' || c == 's')
         {
-            WWW www = new WWW(link + "success");
+            using WWW www = new WWW(link + "success");
             yield return www;
         }
         else if (c == 'f')
         {
-            WWW www = new WWW(link + "fail");
+            using WWW www = new WWW(link + "fail");
             yield return www;
         }
         else if (c == 'r')
         {
-            WWW www = new WWW(link + "reached");
+            using WWW www = new WWW(link + "reached");
             yield return www;
         }
 

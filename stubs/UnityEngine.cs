@@ -303,7 +303,7 @@ public static class Mathf
     public static float Abs(float f) => Math.Abs(f);
 }
 
-public class WWW
+public class WWW : IDisposable
 {
     static HttpClient http = new HttpClient();
     public string text, error;
@@ -313,6 +313,8 @@ public class WWW
         try { text = http.GetStringAsync(url).Result; }
         catch (Exception e) { error = e.Message; }
     }
+
+    public void Dispose() { }
 }
 
 public static class PlayerPrefs

@@ -66,6 +66,8 @@ public class GameTests
     {
         Assert.True(game.speedList.SequenceEqual(new[] { 100, 150, 160, 170, 180 }) && game.leftBorder.GetComponent<BoxCollider>().enabled);
         Assert.Equal(0, SaveLoadManager.getLevelCycle());
+        load("speed=");
+        Assert.Equal(100, game.speedList[0]);
         SaveLoadManager.setLevelCycle(2);
         load("speed=50,200\ninitial_noad=5\nsuccess_rate_info_shown=On\nlaser_can_destroy=yes\nplayer_out_of_platform=on\nhole_active=TRUE\nbackground_stars_active=off\nlaser_type=2");
         Assert.Equal(new[] { 50, 200 }, game.speedList);
