@@ -223,8 +223,7 @@ public class GameManager : MonoBehaviour
         var items = speedString.Trim().Split(',');
         foreach (var item in items)
         {
-            int toAdd = int.Parse(item);
-            speedList.Add(toAdd);
+            speedList.Add(int.Parse(item));
         }
     }
 
