@@ -232,7 +232,7 @@ public class GameManager : MonoBehaviour
         VibrationManager.Vibrate(HapticTypes.Failure);
         isRunning = false;
         StartCoroutine(submitStatus('f'));
-        uiManager.gamOverAnimation(onGameOverAnimCompleted);
+        uiManager.gameOverAnimation(onGameOverAnimCompleted);
         levelGenerator.playerController.setActive(false);
         if (collision)
         {

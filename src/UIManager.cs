@@ -57,7 +57,7 @@ public class UIManager : MonoBehaviour
 
     // Slows time to half until speedUpTimer; onComplete runs after half a second of game time,
     // about a second.
-    public void gamOverAnimation(TweenCallback onComplete)
+    public void gameOverAnimation(TweenCallback onComplete)
     {
         Time.timeScale = 0.5f;
         txts.percentage.text = (int)(imgs.img_bar.fillAmount * 100) + "%";

@@ -1,4 +1,4 @@
-// Stand-in for DOTween: only the callback type that UIManager.gamOverAnimation takes.
+// Stand-in for DOTween: only the callback type that UIManager.gameOverAnimation takes.
 namespace DG.Tweening
 {
     public delegate void TweenCallback();
